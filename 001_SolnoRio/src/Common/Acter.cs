@@ -295,7 +295,7 @@ namespace SolnoRio.Common
             Acter d = new Acter();
             d.During = during * 1000;
             d.Target = target;
-            d.OriValue1 = target.Position.X;
+            d.OriValue1 = target.Rotation;
             d.OriValue2 = 0;
             d.CurrentValue1 = d.OriValue1;
             d.CurrentValue2 = d.OriValue2;
@@ -313,7 +313,7 @@ namespace SolnoRio.Common
             Acter d = new Acter();
             d.During = during * 1000;
             d.Target = target;
-            d.OriValue1 = target.Position.X;
+            d.OriValue1 = target.Rotation;
             d.OriValue2 = 0;
             d.CurrentValue1 = d.OriValue1;
             d.CurrentValue2 = d.OriValue2;

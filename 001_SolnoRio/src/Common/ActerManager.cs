@@ -56,7 +56,8 @@ namespace SolnoRio.Common
                 return;
             }
             List<Acter> needRemovedActerList = new List<Acter>();
-            foreach (Acter acter in acterList)
+            // A copy is walked, so an end handler may start the next acter or stop one.
+            foreach (Acter acter in acterList.ToArray())
             {
                 if (acter.IsPause)
                 {
@@ -99,9 +100,8 @@ namespace SolnoRio.Common
                     }
                 }
 
-                // A nonzero Step2 means the property is a Vector2. Otherwise it is a float. A
-                // vector animation whose Step2 is 0 is therefore set as a float.
-                if (acter.Step2 != 0)
+                // The property's type decides whether a Vector2 or a float is written.
+                if (acter.ValueType.PropertyType == typeof(Vector2))
                 {
                     Vector2 moveVector2 = new Vector2();
 
@@ -126,7 +126,7 @@ namespace SolnoRio.Common
 
             }
 
-            // Removed after the loop, because RemoveActer during enumeration would throw.
+            // Finished acters are removed once they have taken their last step.
             foreach (Acter acter in needRemovedActerList)
             {
                 acterList.Remove(acter);

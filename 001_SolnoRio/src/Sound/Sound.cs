@@ -70,10 +70,9 @@ namespace SolnoRio.Sound
                     soundInstance.Play();
                 }
             }
-            else
+            else if (soundInstance.State == SoundState.Stopped)
             {
-                // Not limited to the end of playback: whenever IsLoop is false, every Update call
-                // invokes the handlers, even while the sound is playing.
+                // Raised once: SoundManager drops a stopped non-looping sound after this update.
                 if (soundEndCallback != null)
                     soundEndCallback(this);
             }

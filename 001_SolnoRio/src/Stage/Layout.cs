@@ -70,7 +70,7 @@ namespace SolnoRio.Stage
         {
             // The SpriteBatch is built from the global GraphicsDevice, so the game instance must
             // exist before any Layout is created.
-            SpriteBatch = new SpriteBatch(Instance.GameInstance.GraphicsDevice);
+            SpriteBatch = new SpriteBatch(SolnoRio.Instance.GameInstance.GraphicsDevice);
 
             Alpha = 1f;
             Color = Color.White;
@@ -82,9 +82,9 @@ namespace SolnoRio.Stage
             Position = new Vector2(0, 0);
             // Defaults to the full back buffer, so an untouched layer's bounding box covers the
             // whole screen.
-            _width = Instance.BufferWidth;
-            _height = Instance.BufferHeight;
-            SpriteBatch = new SpriteBatch(Instance.GameInstance.GraphicsDevice);
+            _width = SolnoRio.Instance.BufferWidth;
+            _height = SolnoRio.Instance.BufferHeight;
+            SpriteBatch = new SpriteBatch(SolnoRio.Instance.GameInstance.GraphicsDevice);
             SpriteSortMode = SpriteSortMode.Deferred;
             BlendState = BlendState.AlphaBlend;
             SamplerState = SamplerState.LinearClamp;

@@ -37,7 +37,7 @@ namespace SolnoRio.Stage
 
         public Screen()
         {
-            Content = new ResourceManager(Instance.GameInstance);
+            Content = new ResourceManager(SolnoRio.Instance.GameInstance);
             SoundPlayer = new SoundManager(this);
         }
 
