@@ -69,7 +69,7 @@ namespace SolnoRio.Tests
                 Assert.All(targets.Values, target => Assert.Equal(100, target.X, 2));
                 Step(10);
                 Step(50);
-                Assert.Equal(110, targets["None"].X, 2);
+                Assert.Equal(100, targets["None"].X, 2);
                 Assert.Equal(40, targets["Reverse"].X, 2);
                 Assert.Equal(60, targets["Restart"].X, 2);
                 Assert.Equal(160, targets["Forever"].X, 2);

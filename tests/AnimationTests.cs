@@ -82,6 +82,55 @@ namespace SolnoRio.Tests
         }
 
         [Fact]
+        public void ALimitedLoopWrapsToItsFirstFrameAndSourceFollowsEveryStepBack()
+        {
+            On(() =>
+            {
+                TestScreen screen = AddScreen(new TestScreen());
+                SpAnimation hero = new SpAnimation(screen.Layer, "hero");
+                screen.Layer.AddObject(hero);
+                Rectangle walk = new Rectangle(0, 0, 32, 32);
+
+                hero.LimitFrame(1, 2);
+                Step(100);
+                Step(200);
+                Assert.Equal(1, hero.CurrentFrameNumber);
+                Assert.Equal(walk, hero.Source);
+
+                Step(100);
+                hero.PreFrame();
+                Assert.Equal(1, hero.CurrentFrameNumber);
+                Assert.Equal(walk, hero.Source);
+
+                Step(100);
+                hero.Reset();
+                Assert.Equal(walk, hero.Source);
+
+                Step(100);
+                hero.Stop(true);
+                Assert.Equal(1, hero.CurrentFrameNumber);
+                Assert.Equal(walk, hero.Source);
+            });
+        }
+
+        [Fact]
+        public void AScaledAnimationsBoxStartsAtItsPositionAndSpansTheScaledFrame()
+        {
+            On(() =>
+            {
+                TestScreen screen = AddScreen(new TestScreen());
+                SpAnimation hero = new SpAnimation(screen.Layer, "hero");
+                hero.Position = new Vector2(100, 50);
+                hero.Scale = new Vector2(2, 3);
+                screen.Layer.AddObject(hero);
+                Step(16);
+
+                Assert.Equal(new Vector3(100, 50, 0), hero.BoundingBox[0].Min);
+                Assert.Equal(new Vector3(164, 146, 0), hero.BoundingBox[0].Max);
+            });
+        }
+
+        [Fact]
         public void LimitFrameAndRemoveFrameKeepTheCurrentFrameInRange()
         {
             On(() =>

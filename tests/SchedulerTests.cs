@@ -16,6 +16,8 @@ namespace SolnoRio.Tests
                 List<object> fired = new List<object>();
                 Scheduler.Do(delegate(Scheduler sender, object param) { fired.Add(param); }, "once", 0.1f, false);
                 Scheduler loop = Scheduler.Do(delegate(Scheduler sender, object param) { fired.Add(param); }, "loop", 0.1f, true);
+                int selfStopped = 0;
+                Scheduler.Do(delegate(Scheduler sender, object param) { selfStopped++; sender.Stop(); }, null, 0.1f, true);
 
                 Step(99);
                 Assert.Empty(fired);
@@ -37,6 +39,7 @@ namespace SolnoRio.Tests
                 loop.Stop();
                 Step(200);
                 Assert.Equal(4, fired.Count);
+                Assert.Equal(1, selfStopped);
             });
         }
     }

@@ -30,7 +30,7 @@ namespace SolnoRio.Tests
                 TestScreen screen = AddScreen(new TestScreen());
                 Sound.Sound once = screen.SoundPlayer.Play("click", false);
                 int ends = 0;
-                once.OnSoundEndEvent += delegate(Sound.Sound sender) { ends++; };
+                once.OnSoundEndEvent += delegate(Sound.Sound sender) { ends++; sender.Stop(); };
                 Sound.Sound loop = screen.SoundPlayer.Play("click", true);
                 loop.OnSoundEndEvent += delegate(Sound.Sound sender) { ends += 100; };
 

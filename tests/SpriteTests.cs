@@ -35,6 +35,43 @@ namespace SolnoRio.Tests
         }
 
         [Fact]
+        public void WidthHeightAndANewTextureSizeASpriteThroughItsScale()
+        {
+            On(() =>
+            {
+                TestScreen screen = AddScreen(new TestScreen());
+                SpStatic sprite = new SpStatic(screen.Layer, "sprite");
+                sprite.Position = new Vector2(10, 20);
+                sprite.Width = 128;
+                sprite.Height = 32;
+                Assert.Equal(new Vector2(2, 0.5f), sprite.Scale);
+                Assert.Equal(128, sprite.Width);
+                Assert.Equal(32, sprite.Height);
+                screen.Layer.AddObject(sprite);
+
+                SpStatic small = new SpStatic(screen.Layer, "sprite");
+                small.Scale = new Vector2(2, 2);
+                small.Texture = SpTexture.Create(screen.Layer, "particle");
+                small.Position = new Vector2(300, 20);
+                Assert.Equal(new Rectangle(0, 0, 8, 8), small.Source);
+                Assert.Equal(16, small.Width);
+                screen.Layer.AddObject(small);
+                Step(16);
+                Assert.Equal(new Vector3(138, 52, 0), sprite.BoundingBox[0].Max);
+
+                Color[] pixels = Render();
+                AssertPixel(Color.White, pixels, 10, 20);
+                AssertPixel(Color.White, pixels, 137, 51);
+                AssertPixel(Color.Black, pixels, 138, 30);
+                AssertPixel(Color.Black, pixels, 30, 52);
+                AssertPixel(Color.White, pixels, 300, 20);
+                AssertPixel(Color.White, pixels, 315, 35);
+                AssertPixel(Color.Black, pixels, 316, 25);
+                AssertPixel(Color.Black, pixels, 305, 36);
+            });
+        }
+
+        [Fact]
         public void SpritesOfOneAssetShareTheCachedTextureUntilTheScreenUnloads()
         {
             On(() =>
@@ -79,6 +116,12 @@ namespace SolnoRio.Tests
                 AssertPixel(Color.Black, pixels, 100, 193);
                 AssertPixel(Color.White, pixels, 307, 7);
                 AssertPixel(Color.Black, pixels, 309, 3);
+
+                // Each tile is drawn once, so a translucent top tile is as light as the others.
+                tiles.Alpha = 0.5f;
+                pixels = Render();
+                AssertPixel(new Color(128, 128, 128), pixels, 10, 10);
+                AssertPixel(new Color(128, 128, 128), pixels, 10, 100);
             });
         }
 

@@ -93,10 +93,9 @@ namespace SolnoRio.Common
                             break;
                         case Acter.ActerRepeatType.None:
                             acter.OnEnd();
-                            // Still moves one more step this frame before the actor is dropped, so
-                            // the final value passes the end slightly.
+                            // Dropped without a further step, so the value does not pass the end.
                             needRemovedActerList.Add(acter);
-                            break;
+                            continue;
                     }
                 }
 

@@ -309,7 +309,7 @@ namespace SolnoRio.Common
                 // Alpha runs the other way, from MaxAlpha down to MinAlpha; with defaults at half
                 // life it is 0.75.
                 particleTexture.Alpha = p.MinAlpha + (p.MaxAlpha - p.MinAlpha) * (1 - (float)p.CurrentDuring / (float)p.During);
-                particleTexture.Rotation = p.Rotation;
+                particleTexture.Rotation = MathHelper.ToRadians(p.Rotation);
                 particleTexture.Draw(gt);
             }
 

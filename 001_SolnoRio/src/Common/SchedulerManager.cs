@@ -82,7 +82,8 @@ namespace SolnoRio.Common
             {
                 return;
             }
-            foreach (Scheduler str in schedulerList)
+            // A copy is walked, so a callback may call RemoveScheduler.
+            foreach (Scheduler str in schedulerList.ToArray())
             {
                 Scheduler scheduler = str;
                 if (scheduler.IsPause)
@@ -103,8 +104,7 @@ namespace SolnoRio.Common
                     }
                     else
                     {
-                        // Removed after the loop. A callback calling RemoveScheduler directly
-                        // during Update would throw.
+                        // Removed after the loop.
                         removedList.Add(scheduler);
                     }
                 }

@@ -54,7 +54,8 @@ namespace SolnoRio.Sound
             //輔助List
             List<Sound> removeList = new List<Sound>();
             //將sound逐個放進removeList裡確認需不需要刪除
-            foreach (Sound s in sound)
+            // A copy is walked, so an end handler may call Stop, which removes its sound.
+            foreach (Sound s in sound.ToArray())
             {
                 s.Update(gt);
                 // Looping sounds are kept even when stopped; only a finished non-looping sound is

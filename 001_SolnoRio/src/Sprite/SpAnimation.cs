@@ -312,10 +312,9 @@ namespace SolnoRio.Sprite
             if (animationInfo.Frames.Count == 0) return;
             if (Loop)
             {
-                // The frame wraps modulo MaxFrame + 1, so after the last frame it goes to 0 rather
-                // than MinFrame. Example: MaxFrame 3, frame 3 becomes 0. The event fires when the
-                // new frame equals MinFrame.
-                CurrentFrameNumber = (CurrentFrameNumber + 1) % (MaxFrame + 1);
+                // After MaxFrame the frame wraps to MinFrame. Example: frames limited to 1..3,
+                // frame 3 becomes 1. The event fires when the new frame equals MinFrame.
+                CurrentFrameNumber = (CurrentFrameNumber + 1 > MaxFrame) ? MinFrame : CurrentFrameNumber + 1;
                 if (CurrentFrameNumber == MinFrame)
                     if (events != null)
                         events(this);
@@ -376,8 +375,8 @@ namespace SolnoRio.Sprite
         {
             if (reset)
             {
-                // Resets to frame 0, not to MinFrame.
-                CurrentFrameNumber = 0;
+                CurrentFrameNumber = MinFrame;
+                UpdateRectange();
             }
             IsPause = true;
         }
@@ -390,6 +389,7 @@ namespace SolnoRio.Sprite
             IsPause = false;
             // Unlike Stop, this restarts from MinFrame and unpauses.
             CurrentFrameNumber = MinFrame;
+            UpdateRectange();
         }
 
         /// <summary>
@@ -402,6 +402,7 @@ namespace SolnoRio.Sprite
             {
                 CurrentFrameNumber = MinFrame;
             }
+            UpdateRectange();
         }
 
         /// <summary>
@@ -492,9 +493,10 @@ namespace SolnoRio.Sprite
                 SpAnimationFrame frame = animationInfo.Frames[CurrentFrameNumber];
                 //计算转换后的矩
                 Vector2 min = Parent.Position + Position;
-                Vector2 max = Parent.Position + Position + frame.Size;
+                Vector2 max = frame.Size;
                 max.X *= Scale.X;
                 max.Y *= Scale.Y;
+                max += min;
                 list.Add(new BoundingBox(new Vector3(min, 0), new Vector3(max, 0)));
             }
             return list;

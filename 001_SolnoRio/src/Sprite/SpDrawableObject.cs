@@ -52,12 +52,12 @@ namespace SolnoRio.Sprite
             set
             {
                 // Width and Height are recomputed from the new texture and the current Scale.
-                // Source is reset to the top-left region of that size, e.g. a 64x32 texture at
-                // scale 1 gives (0, 0, 64, 32).
+                // Source is reset to the whole texture in texture pixels, e.g. a 64x32 texture
+                // gives (0, 0, 64, 32) at any scale.
                 curTexture = value;
                 Width = curTexture.Width * Scale.X;
                 Height = curTexture.Height * Scale.Y;
-                Source = new Rectangle(0, 0, (int)Width, (int)Height);
+                Source = new Rectangle(0, 0, curTexture.Width, curTexture.Height);
             }
         }
 
@@ -166,7 +166,7 @@ namespace SolnoRio.Sprite
         {
             get
             {
-                // The stored width is multiplied by Scale.X on every read.
+                // The stored width is unscaled and multiplied by Scale.X on every read.
                 return base.Width * Scale.X; ;
             }
             set
@@ -179,6 +179,7 @@ namespace SolnoRio.Sprite
                     // texture width.
                     s.X = base.Width / Texture.Width;
                     Scale = s;
+                    base.Width = Texture.Width;
                 }
             }
         }
@@ -202,6 +203,7 @@ namespace SolnoRio.Sprite
                     // texture height.
                     s.Y = base.Height / Texture.Height;
                     Scale = s;
+                    base.Height = Texture.Height;
                 }
             }
         }

@@ -114,7 +114,6 @@ namespace SolnoRio.Sprite
             Vector2 tmpPosition = Position;
             for (int i = 0; i < wCount; ++i)
             { 
-                DrawObject();
                 for (int j = 0; j < hCount; ++j)
                 {
                     DrawObject();

@@ -84,7 +84,6 @@ namespace SolnoRio.Stage
             // whole screen.
             _width = SolnoRio.Instance.BufferWidth;
             _height = SolnoRio.Instance.BufferHeight;
-            SpriteBatch = new SpriteBatch(SolnoRio.Instance.GameInstance.GraphicsDevice);
             SpriteSortMode = SpriteSortMode.Deferred;
             BlendState = BlendState.AlphaBlend;
             SamplerState = SamplerState.LinearClamp;
@@ -136,7 +135,7 @@ namespace SolnoRio.Stage
         }
 
         /// <summary>
-        /// Disposes the children but leaves them in the list.
+        /// Disposes the children, leaving them in the list, and the layer's SpriteBatch.
         /// </summary>
         public override void Dispose()
         {
@@ -144,6 +143,7 @@ namespace SolnoRio.Stage
             {
                 obj.Dispose();
             }
+            SpriteBatch.Dispose();
         }
 
         /// <summary>
