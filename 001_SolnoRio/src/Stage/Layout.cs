@@ -267,7 +267,7 @@ namespace SolnoRio.Stage
         }
 
         /// <summary>
-        /// Rotates and scales around Center, then moves to Position. Center is first shifted to the
+        /// Scales and rotates around Center, then moves to Position. Center is first shifted to the
         /// origin and restored in the last translation. Rotation is in degrees. Scale z is 0, which
         /// flattens depth.
         /// </summary>
@@ -276,8 +276,8 @@ namespace SolnoRio.Stage
             Matrix m = Matrix.Identity;
 
             m *= Matrix.CreateTranslation(new Vector3(-Center, 0));
-            m *= Matrix.CreateRotationZ(MathHelper.ToRadians(Rotation));
             m *= Matrix.CreateScale(Scale.X, Scale.Y, 0);
+            m *= Matrix.CreateRotationZ(MathHelper.ToRadians(Rotation));
             m *= Matrix.CreateTranslation(new Vector3(Position + Center, 0));
 
             return m;
