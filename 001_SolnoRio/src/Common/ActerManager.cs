@@ -125,7 +125,7 @@ namespace SolnoRio.Common
 
             }
 
-            // Finished acters are removed once they have taken their last step.
+            // Finished acters are removed after the walk.
             foreach (Acter acter in needRemovedActerList)
             {
                 acterList.Remove(acter);
