@@ -43,6 +43,15 @@ namespace SolnoRio.Tests
                 Near(new Vector2(2, 1), sprite.Scale);
                 Assert.Equal(0.25f, sprite.Alpha, 3);
                 Assert.Equal(1.5f, sprite.Rotation, 3);
+
+                // At the game's own 60 updates a second, the update that passes During still
+                // takes a run-once acter to its destination, and the next one leaves it there.
+                Acter.MoveTo(sprite, 0.5f, new Vector2(500, 80), Acter.ActerRepeatType.None);
+                for (int update = 0; update <= 30; update++)
+                {
+                    Step(Game.TargetElapsedTime.TotalMilliseconds);
+                }
+                Near(new Vector2(500, 80), sprite.Position);
             });
         }
 

@@ -65,10 +65,12 @@ namespace SolnoRio.Common
                 }
                 // Elapsed milliseconds add up until the value passes During, which is a strict
                 // greater-than, unlike the scheduler.
-                acter.CurrentDuring += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                double elapsed = gameTime.ElapsedGameTime.TotalMilliseconds;
+                acter.CurrentDuring += (float)elapsed;
 
                 if (acter.CurrentDuring > acter.During)
                 {
+                    float overDuring = acter.CurrentDuring - acter.During;
                     acter.CurrentDuring = 0;
                     switch (acter.RepeatType)
                     {
@@ -93,9 +95,11 @@ namespace SolnoRio.Common
                             break;
                         case Acter.ActerRepeatType.None:
                             acter.OnEnd();
-                            // Dropped without a further step, so the value does not pass the end.
+                            // The last step covers only the time left up to During, so the value
+                            // ends on the destination and does not pass it.
+                            elapsed -= overDuring;
                             needRemovedActerList.Add(acter);
-                            continue;
+                            break;
                     }
                 }
 
@@ -104,8 +108,8 @@ namespace SolnoRio.Common
                 {
                     Vector2 moveVector2 = new Vector2();
 
-                    moveVector2.X = (float)(acter.Step1 * gameTime.ElapsedGameTime.TotalMilliseconds);
-                    moveVector2.Y = (float)(acter.Step2 * gameTime.ElapsedGameTime.TotalMilliseconds);
+                    moveVector2.X = (float)(acter.Step1 * elapsed);
+                    moveVector2.Y = (float)(acter.Step2 * elapsed);
                     acter.CurrentValue1 += moveVector2.X;
                     acter.CurrentValue2 += moveVector2.Y;
 
@@ -117,7 +121,7 @@ namespace SolnoRio.Common
                 }
                 else
                 {
-                    float moveFloat = (float)(acter.Step1 * gameTime.ElapsedGameTime.TotalMilliseconds);
+                    float moveFloat = (float)(acter.Step1 * elapsed);
 
                     acter.CurrentValue1 += moveFloat;
                     acter.ValueType.SetValue(acter.Target, acter.CurrentValue1, null);
