@@ -13,7 +13,7 @@ namespace SolnoRio.Common
     /// </summary>
     public class ActerManager
     {
-        private static ActerManager instace;
+        private static ActerManager instance;
 
         public bool IsPause { get; set; }
 
@@ -21,9 +21,9 @@ namespace SolnoRio.Common
         {
             get
             {
-                if (instace == null)
-                    instace = new ActerManager();
-                return instace;
+                if (instance == null)
+                    instance = new ActerManager();
+                return instance;
             }
         }
 

@@ -159,10 +159,10 @@ namespace SolnoRio.Common
         /// 建構式
         /// </summary>
         /// <param name="layout"></param>
-        /// <param name="particleAssitName"></param>
-        public ParticleManager(Stage.Layout layout, string particleAssitName)
+        /// <param name="particleAssetName"></param>
+        public ParticleManager(Stage.Layout layout, string particleAssetName)
         {
-            this.particleTexture = new Sprite.SpStatic(layout, particleAssitName);
+            this.particleTexture = new Sprite.SpStatic(layout, particleAssetName);
             curTimespan = 0;
             DefaultSetting();
             IsStart = true;
@@ -217,7 +217,7 @@ namespace SolnoRio.Common
             base.Init();
         }
 
-        private void CreateParitle()
+        private void CreateParticle()
         {
             Random r = new Random();
             Particle p = new Particle();
@@ -278,7 +278,7 @@ namespace SolnoRio.Common
             {
                 if (particleList.Count < this.MaxCount)
                 {
-                    CreateParitle();
+                    CreateParticle();
                     curTimespan = 0;
                     GetNextTime();
                 }

@@ -22,19 +22,19 @@ namespace SolnoRio.Sound
             this.Parent = parentScreen;
         }
         //載入音效方法(以ScreenManager的Content來載入sound.，因為音效是基於螢幕類別，所以繼承於此)
-        public Sound Load(string assitName)
+        public Sound Load(string assetName)
         {
             //建立一soundEffect
-            SoundEffect se = Parent.Content.Load<SoundEffect>(assitName);
+            SoundEffect se = Parent.Content.Load<SoundEffect>(assetName);
                 // Each call creates a new instance from the loaded effect, so the same asset can
                 // play several overlapping times.
                 return new Sound(se.CreateInstance(), se) { Parent = this };
         }
 
         //播放音效
-        public Sound Play(string assitName, bool isLoop)
+        public Sound Play(string assetName, bool isLoop)
         {
-            Sound s = Load(assitName);
+            Sound s = Load(assetName);
             s.IsLoop = isLoop;
             s.Play();
             s.Parent = this;

@@ -157,7 +157,7 @@ namespace SolnoRio.Sprite
         {
             animationInfo = info;
             MinFrame = 0;
-            // The frame list needs at least one entry, because UpdateRectange below reads the
+            // The frame list needs at least one entry, because UpdateRectangle below reads the
             // frame at the current index.
             MaxFrame = info.Frames.Count - 1;
             CurrentFrameNumber = 0;
@@ -168,19 +168,19 @@ namespace SolnoRio.Sprite
             Position = Vector2.Zero;
             // Source has to be set to frame 0's region here, or the first draw would show the
             // whole-texture region set by the Texture setter.
-            UpdateRectange();
+            UpdateRectangle();
         }
 
         /// <summary>
         /// 构造方法
         /// </summary>
         /// <param name="layout">动画所在的场景对象</param>
-        /// <param name="animationAssit">动画文件信息</param>
-        public SpAnimation(Layout layout, string animationAssit)
+        /// <param name="animationAsset">动画文件信息</param>
+        public SpAnimation(Layout layout, string animationAsset)
             : base(layout)
         {
             //载入资源
-            animationInfo = layout.Content.Load<SpAnimationInfo>(animationAssit);
+            animationInfo = layout.Content.Load<SpAnimationInfo>(animationAsset);
 
             //设置相关参数
             MinFrame = 0;
@@ -189,20 +189,20 @@ namespace SolnoRio.Sprite
             Loop = animationInfo.IsLoop;
 
             //txture与动画同名
-            Texture = SpTexture.Create(Parent, animationAssit + "_texture");
+            Texture = SpTexture.Create(Parent, animationAsset + "_texture");
 
             DuringOffset = 1;
 
             Position = Vector2.Zero;
 
-            UpdateRectange();
+            UpdateRectangle();
         }
 
-        public SpAnimation(Layout layout, string animationAssit,string textureName)
+        public SpAnimation(Layout layout, string animationAsset,string textureName)
         :base(layout)
         {
             //载入资源
-            animationInfo = layout.Content.Load<SpAnimationInfo>(animationAssit);
+            animationInfo = layout.Content.Load<SpAnimationInfo>(animationAsset);
 
             //设置相关参数
             MinFrame = 0;
@@ -217,7 +217,7 @@ namespace SolnoRio.Sprite
 
             Position = Vector2.Zero;
 
-            UpdateRectange();
+            UpdateRectangle();
         }
 
         float duringOffset;
@@ -335,13 +335,13 @@ namespace SolnoRio.Sprite
             }
             // Source must follow the frame index, or the old frame's region would keep being
             // drawn.
-            UpdateRectange();
+            UpdateRectangle();
         }
 
         /// <summary>
         /// 根据动画帧信息刷新动画对象
         /// </summary>
-        void UpdateRectange()
+        void UpdateRectangle()
         {
             Rectangle rect = Source;
             rect.Width = (int)animationInfo.Frames[CurrentFrameNumber].Size.X;
@@ -376,7 +376,7 @@ namespace SolnoRio.Sprite
             if (reset)
             {
                 CurrentFrameNumber = MinFrame;
-                UpdateRectange();
+                UpdateRectangle();
             }
             IsPause = true;
         }
@@ -389,7 +389,7 @@ namespace SolnoRio.Sprite
             IsPause = false;
             // Unlike Stop, this restarts from MinFrame and unpauses.
             CurrentFrameNumber = MinFrame;
-            UpdateRectange();
+            UpdateRectangle();
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ namespace SolnoRio.Sprite
             {
                 CurrentFrameNumber = MinFrame;
             }
-            UpdateRectange();
+            UpdateRectangle();
         }
 
         /// <summary>

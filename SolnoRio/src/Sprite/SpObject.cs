@@ -12,8 +12,8 @@ namespace SolnoRio.Sprite
     {
         //觸碰到物件的代理人類別
         public delegate void OnTouch(SpObject sender , Core.InputData input);
-        private OnTouch _ObjectHandleTouch;
-        private OnTouch _OnAfterObjectHAndleTouch;
+        private OnTouch _OnBeforeObjectHandleTouch;
+        private OnTouch _OnAfterObjectHandleTouch;
 
         /// <summary>
         /// 建構式
@@ -84,26 +84,26 @@ namespace SolnoRio.Sprite
         	// Lock-free add: combine with the current list and retry with CompareExchange until no
         	// other thread changed the field meanwhile.
         	add{
-                OnTouch handler = this._ObjectHandleTouch;
+                OnTouch handler = this._OnBeforeObjectHandleTouch;
                 OnTouch exchangeHandler;
                 do
                 {
                     exchangeHandler = handler;
-                    OnTouch objectHandleTouch = (OnTouch)Delegate.Combine(exchangeHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._ObjectHandleTouch, objectHandleTouch, exchangeHandler);
+                    OnTouch onBeforeObjectHandleTouch = (OnTouch)Delegate.Combine(exchangeHandler, value);
+                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._OnBeforeObjectHandleTouch, onBeforeObjectHandleTouch, exchangeHandler);
                 }
                 while (handler != exchangeHandler);
         	}
         	// Same retry loop as add, using Delegate.Remove; removing a handler that is not
         	// present leaves the list unchanged.
         	remove{
-				OnTouch handler = this._ObjectHandleTouch;
+				OnTouch handler = this._OnBeforeObjectHandleTouch;
                 OnTouch exchangeHandler;
                 do
                 {
                     exchangeHandler = handler;
-                    OnTouch objectHandleTouch = (OnTouch)Delegate.Remove(exchangeHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._ObjectHandleTouch, objectHandleTouch, exchangeHandler);
+                    OnTouch onBeforeObjectHandleTouch = (OnTouch)Delegate.Remove(exchangeHandler, value);
+                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._OnBeforeObjectHandleTouch, onBeforeObjectHandleTouch, exchangeHandler);
                 }
                 while (handler != exchangeHandler);
         	}
@@ -126,25 +126,25 @@ namespace SolnoRio.Sprite
         {
             add
             {
-                OnTouch handler = this._OnAfterObjectHAndleTouch;
+                OnTouch handler = this._OnAfterObjectHandleTouch;
                 OnTouch exchangeHandler;
                 do
                 {
                     exchangeHandler = handler;
-                    OnTouch OnAfterObjectHAndleTouch = (OnTouch)Delegate.Combine(exchangeHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._OnAfterObjectHAndleTouch, OnAfterObjectHAndleTouch, exchangeHandler);
+                    OnTouch onAfterObjectHandleTouch = (OnTouch)Delegate.Combine(exchangeHandler, value);
+                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._OnAfterObjectHandleTouch, onAfterObjectHandleTouch, exchangeHandler);
                 }
                 while (handler != exchangeHandler);
             }
             remove
             {
-                OnTouch handler = this._OnAfterObjectHAndleTouch;
+                OnTouch handler = this._OnAfterObjectHandleTouch;
                 OnTouch exchangeHandler;
                 do
                 {
                     exchangeHandler = handler;
-                    OnTouch OnAfterObjectHAndleTouch = (OnTouch)Delegate.Remove(exchangeHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._OnAfterObjectHAndleTouch, OnAfterObjectHAndleTouch, exchangeHandler);
+                    OnTouch onAfterObjectHandleTouch = (OnTouch)Delegate.Remove(exchangeHandler, value);
+                    handler = System.Threading.Interlocked.CompareExchange<OnTouch>(ref this._OnAfterObjectHandleTouch, onAfterObjectHandleTouch, exchangeHandler);
                 }
                 while (handler != exchangeHandler);            		
         	}
@@ -156,12 +156,12 @@ namespace SolnoRio.Sprite
         	 
             // Order is fixed: before-handlers, then HandleInput, then after-handlers; each sees
             // the same InputData, so an earlier step can set Handled.
-            if (_ObjectHandleTouch != null) {
-            	_ObjectHandleTouch(this, input);
+            if (_OnBeforeObjectHandleTouch != null) {
+            	_OnBeforeObjectHandleTouch(this, input);
 			} 
             HandleInput(gameTime, input);
-            if (_OnAfterObjectHAndleTouch != null) {
-            	_OnAfterObjectHAndleTouch(this, input);
+            if (_OnAfterObjectHandleTouch != null) {
+            	_OnAfterObjectHandleTouch(this, input);
 			}
 			// The result is the Handled flag after all three steps, letting the caller stop
 			// passing this touch on.
@@ -195,7 +195,7 @@ namespace SolnoRio.Sprite
             return InnerCheckTouch(this.BoundingBox, location.Position);
         }
 
-        #region BoudingBox的擴充方法
+        #region BoundingBox的擴充方法
 
         /// <summary>
         /// 更新BoundingBox，可被的方法鬆寫來更新碰撞範圍。

@@ -15,11 +15,11 @@ namespace SolnoRio.Sprite
         /// 构造方法
         /// </summary>
         /// <param name="l">声场场景</param>
-        public SpRepeatTexture(Stage.Layout l, string assitName)
+        public SpRepeatTexture(Stage.Layout l, string assetName)
             : base(l)
         {
             // The texture is loaded here, so the repeat sizes can be set right after construction.
-            Texture = SpTexture.Create(l, assitName);
+            Texture = SpTexture.Create(l, assetName);
         }
 
         public override void Init()

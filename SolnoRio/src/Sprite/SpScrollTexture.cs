@@ -15,10 +15,10 @@ namespace SolnoRio.Sprite
         /// <summary>
         /// Defaults to vertical scrolling. The asset is loaded through the layout's resources.
         /// </summary>
-        public SpScrollTexture(Layout l, string assitName)
+        public SpScrollTexture(Layout l, string assetName)
             : base(l)
         {
-            Texture = SpTexture.Create(l, assitName);
+            Texture = SpTexture.Create(l, assetName);
             Type = ScrollType.Vertically;
         }
 

@@ -11,11 +11,11 @@ namespace SolnoRio.Sprite
         /// 构造方法
         /// </summary>
         /// <param name="layout">精灵所属的场景对象</param>
-        /// <param name="assitName">纹理文件名</param>
-        public SpStatic(Layout layout, string assitName)
+        /// <param name="assetName">纹理文件名</param>
+        public SpStatic(Layout layout, string assetName)
             : base(layout)
         {
-            Texture = SpTexture.Create(layout, assitName);
+            Texture = SpTexture.Create(layout, assetName);
         }
     }
 }

@@ -71,11 +71,11 @@ namespace SolnoRio.Sprite
         /// 构造方法
         /// </summary>
         /// <param name="layout">文字所在场景对象</param>
-        /// <param name="fontAssitName">字体文件名</param>
-        public SpText(Stage.Layout layout, string fontAssitName)
+        /// <param name="fontAssetName">字体文件名</param>
+        public SpText(Stage.Layout layout, string fontAssetName)
         {
             Parent = layout;
-            font = layout.Content.Load<SpriteFont>(fontAssitName);
+            font = layout.Content.Load<SpriteFont>(fontAssetName);
             Color = Color.White;
             // An empty string rather than null, so measuring and drawing work before any text is
             // assigned.

@@ -20,10 +20,10 @@ namespace SolnoRio.Sprite
         /// 通过场景的资源缓存载入纹理
         /// </summary>
         /// <param name="layout">纹理所属的场景对象</param>
-        /// <param name="assitName">纹理文件名</param>
-        public static SpTexture Create(Layout layout, string assitName)
+        /// <param name="assetName">纹理文件名</param>
+        public static SpTexture Create(Layout layout, string assetName)
         {
-            return new SpTexture(layout.Content.Load<Texture2D>(assitName));
+            return new SpTexture(layout.Content.Load<Texture2D>(assetName));
         }
 
         /// <summary>

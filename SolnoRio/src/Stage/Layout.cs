@@ -271,7 +271,7 @@ namespace SolnoRio.Stage
         /// origin and restored in the last translation. Rotation is in degrees. Scale z is 0, which
         /// flattens depth.
         /// </summary>
-        private Matrix CreateTranformMatrix()
+        private Matrix CreateTransformMatrix()
         {
             Matrix m = Matrix.Identity;
 
@@ -291,7 +291,7 @@ namespace SolnoRio.Stage
         {
             if (Visible&this.Enable)
             {
-                Matrix m = CreateTranformMatrix();
+                Matrix m = CreateTransformMatrix();
 
                 var objs2Draw = objs.OrderBy(k => k.ZOrder);
                 SpriteBatch.Begin(SpriteSortMode, BlendState, SamplerState,
