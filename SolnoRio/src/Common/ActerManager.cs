@@ -113,8 +113,8 @@ namespace SolnoRio.Common
                     acter.CurrentValue1 += moveVector2.X;
                     acter.CurrentValue2 += moveVector2.Y;
 
-                    moveVector2.X = (float)(acter.CurrentValue1);
-                    moveVector2.Y = (float)(acter.CurrentValue2);
+                    moveVector2.X = acter.CurrentValue1;
+                    moveVector2.Y = acter.CurrentValue2;
                     // The value is boxed into the property by reflection. Its type must match
                     // Vector2 exactly.
                     acter.ValueType.SetValue(acter.Target, moveVector2, null);

@@ -300,7 +300,7 @@ namespace SolnoRio.Common
 
                 // Scale goes from MinScale to MaxScale over the lifetime; with During 500 and
                 // CurrentDuring 250, halfway between.
-                curScale = p.MinScale + (p.MaxScale - p.MinScale) * ((float)p.CurrentDuring / (float)p.During);
+                curScale = p.MinScale + (p.MaxScale - p.MinScale) * ((float)p.CurrentDuring / p.During);
                 particleTexture.Scale = new Vector2(curScale, curScale);
 
                 particleTexture.Color = p.Color;
@@ -308,7 +308,7 @@ namespace SolnoRio.Common
 
                 // Alpha runs the other way, from MaxAlpha down to MinAlpha; with defaults at half
                 // life it is 0.75.
-                particleTexture.Alpha = p.MinAlpha + (p.MaxAlpha - p.MinAlpha) * (1 - (float)p.CurrentDuring / (float)p.During);
+                particleTexture.Alpha = p.MinAlpha + (p.MaxAlpha - p.MinAlpha) * (1 - (float)p.CurrentDuring / p.During);
                 particleTexture.Rotation = MathHelper.ToRadians(p.Rotation);
                 particleTexture.Draw(gt);
             }

@@ -70,9 +70,8 @@ namespace SolnoRio.Common
         public void Update(GameTime gameTime)
         {
             // The queue is merged before the pause check, so additions made while paused are kept.
-            foreach (Scheduler s in tmpSchedulerList)
+            foreach (Scheduler scheduler in tmpSchedulerList)
             {
-                Scheduler scheduler = s;
                 schedulerList.Add(scheduler);
             }
             tmpSchedulerList.Clear();
@@ -83,9 +82,8 @@ namespace SolnoRio.Common
                 return;
             }
             // A copy is walked, so a callback may call RemoveScheduler.
-            foreach (Scheduler str in schedulerList.ToArray())
+            foreach (Scheduler scheduler in schedulerList.ToArray())
             {
-                Scheduler scheduler = str;
                 if (scheduler.IsPause)
                 {
                     continue;
@@ -109,9 +107,8 @@ namespace SolnoRio.Common
                     }
                 }
             }
-            foreach (Scheduler str in removedList)
+            foreach (Scheduler scheduler in removedList)
             {
-                Scheduler scheduler = str;
                 schedulerList.Remove(scheduler);
             }
         }

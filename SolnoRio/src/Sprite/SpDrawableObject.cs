@@ -167,7 +167,7 @@ namespace SolnoRio.Sprite
             get
             {
                 // The stored width is unscaled and multiplied by Scale.X on every read.
-                return base.Width * Scale.X; ;
+                return base.Width * Scale.X;
             }
             set
             {

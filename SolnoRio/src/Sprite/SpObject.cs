@@ -21,8 +21,8 @@ namespace SolnoRio.Sprite
         public SpObject()
         {
             Touchable = true;
-            Scale = new Vector2(1f, 1f);
-            Position = new Vector2(0f, 0f);
+            Scale = Vector2.One;
+            Position = Vector2.Zero;
             Visible = true;
             Enable = true;
             boundingBox = new List<BoundingBox>();

@@ -74,12 +74,12 @@ namespace SolnoRio.Stage
 
             Alpha = 1f;
             Color = Color.White;
-            Scale = new Vector2(1, 1);
+            Scale = Vector2.One;
             Rotation = 0;
             Visible = true;
             Freeze = false;
             Enable = true;
-            Position = new Vector2(0, 0);
+            Position = Vector2.Zero;
             // Defaults to the full back buffer, so an untouched layer's bounding box covers the
             // whole screen.
             _width = SolnoRio.Instance.BufferWidth;
@@ -91,10 +91,9 @@ namespace SolnoRio.Stage
             DepthStencilState = DepthStencilState.None;
             RasterizerState = RasterizerState.CullCounterClockwise;
 
-            // A translation by the zero vector, which equals the identity matrix.
-            transform = Matrix.CreateTranslation(new Vector3());
+            transform = Matrix.Identity;
 
-            Center = new Vector2();
+            Center = Vector2.Zero;
         }
 
         /// <summary>
@@ -163,37 +162,35 @@ namespace SolnoRio.Stage
             // Topmost first, so the object drawn in front gets the first chance at a touch.
             var objs2Handle = objs.OrderByDescending(k => k.ZOrder);
 
-            List<TouchLocation> tmpTouchList = new List<TouchLocation>();
-            tmpTouchList = input.TouchLocation;
+            List<TouchLocation> touchList = input.TouchLocation;
 
             List<TouchLocation> removedList = new List<TouchLocation>();
             foreach (SpObject each in objs2Handle)
             {
 
-                foreach (TouchLocation loca in tmpTouchList)
+                foreach (TouchLocation location in touchList)
                 {
 
-                    if (each.CheckTouch(loca))
+                    if (each.CheckTouch(location))
                     {
                         InputData click = new InputData();
-                        click.Location = loca;
+                        click.Location = location;
                         click.Handled = false;
                         handle = each.SystemHandleInput(gameTime, click);
 
                         if (click.Handled)
                         {
-                            removedList.Add(loca);
+                            removedList.Add(location);
                         }
                     }
                 }
 
-                // Removal waits until the inner loop finishes, because changing tmpTouchList
+                // Removal waits until the inner loop finishes, because changing touchList
                 // inside its own foreach would throw.
                 foreach (TouchLocation loc in removedList)
                 {
-                    TouchLocation removedTL = loc;
-                    tmpTouchList.Remove(removedTL);
-                    input.TouchLocation.Remove(removedTL);
+                    touchList.Remove(loc);
+                    input.TouchLocation.Remove(loc);
                 }
                 removedList.Clear();
 
@@ -201,12 +198,12 @@ namespace SolnoRio.Stage
 
             removedList.Clear();
             // Touches no child claimed are offered to the layer itself as a single object.
-            foreach (TouchLocation loca in tmpTouchList)
+            foreach (TouchLocation location in touchList)
             {
-                if (this.CheckTouch(loca))
+                if (this.CheckTouch(location))
                 {
                     InputData click = new InputData();
-                    click.Location = loca;
+                    click.Location = location;
                     click.Handled = false;
                     SystemHandleInput(gameTime, click);
 
@@ -219,10 +216,8 @@ namespace SolnoRio.Stage
 
             foreach (TouchLocation loc in removedList)
             {
-                TouchLocation removedTL = loc;
-
-                tmpTouchList.Remove(removedTL);
-                input.TouchLocation.Remove(removedTL);
+                touchList.Remove(loc);
+                input.TouchLocation.Remove(loc);
 
             }
 
@@ -235,12 +230,12 @@ namespace SolnoRio.Stage
         /// </summary>
         protected override List<BoundingBox> UpdateBoundingBox(GameTime gameTime)
         {
-            var boxs = new List<BoundingBox>();
+            var boxes = new List<BoundingBox>();
             var box = new BoundingBox();
             box.Min = new Vector3(Position, 0);
             box.Max = new Vector3(Position + new Vector2(Width, Height), 0);
-            boxs.Add(box);
-            return boxs;
+            boxes.Add(box);
+            return boxes;
         }
 
         /// <summary>

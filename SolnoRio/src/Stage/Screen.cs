@@ -244,16 +244,15 @@ namespace SolnoRio.Stage
 
             // Pending removals are applied before the layouts update, so a removed layout never
             // updates again.
-            foreach (Layout l in layout2remove)
+            foreach (Layout layout in layout2remove)
             {
-                 Layout layout = l;
                 layouts.Remove(layout);
             }
             layout2remove.Clear();
             InnerUpdate(gameTime, state);
-            var layouts2Draw = layouts.OrderBy(k => k.ZOrder);
+            var layouts2Update = layouts.OrderBy(k => k.ZOrder);
 
-            foreach (Layout layout in layouts2Draw)
+            foreach (Layout layout in layouts2Update)
             {
                 layout.Update(gameTime);
             }
